@@ -1,0 +1,17 @@
+using UnityEngine;
+using Mirror;
+
+public class WeaponVisuals : NetworkBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+
+
+}
