@@ -21,6 +21,7 @@ public class Weapon : NetworkBehaviour
         await Task.Delay(100);
         if (!hasAuthority)
         {
+            WeaponNotAuthorized();
             Destroy(this);
             return;
         }

@@ -1,0 +1,13 @@
+using Mirror;
+
+public class PlayerHealth : NetworkBehaviour
+{
+    public int health = 100;
+
+    [Command(requiresAuthority = false)]
+    public void DAMAGE(int dmg)
+    {
+        health -= dmg;
+        if (health <= 0 && hasAuthority) { PlayerDeath.dead = true; }
+    }
+}
