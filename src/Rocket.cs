@@ -14,7 +14,7 @@ public class Rocket : NetworkBehaviour
 
     int lifeLimit = 10000;
     Vector3 lastPos;
-    int lifetimeMS = 0;
+    float lifetimeMS = 0;
 
     public ParticleSystem ps;
     public GameObject explosion;
@@ -38,7 +38,7 @@ public class Rocket : NetworkBehaviour
                 {
                     if (!hit.collider.isTrigger)
                     {
-                        if(!hit.collider.Equals(Owner.identity.gameObject.GetComponent<Collider>()))
+                        if(!hit.collider.Equals(Owner.identity?.gameObject.GetComponent<Collider>()))
                         {
                             transform.position = hit.point;
                             Explode();
@@ -48,7 +48,7 @@ public class Rocket : NetworkBehaviour
             }
 
             //Lifespan
-            lifetimeMS++;
+            lifetimeMS += Time.deltaTime * 1000;
             if (lifetimeMS > lifeLimit)
             {
                 Explode();
@@ -64,7 +64,7 @@ public class Rocket : NetworkBehaviour
 
         if (!other.isTrigger)
         {
-            if (!other.Equals(Owner.identity.gameObject.GetComponent<Collider>()))
+            if (!other.Equals(Owner.identity?.gameObject.GetComponent<Collider>()))
             {
                 Explode();
             }
@@ -88,7 +88,7 @@ public class Rocket : NetworkBehaviour
             if (dist < explosionRange)
             {
                 //Dont damage self
-                if (player != Owner.identity.gameObject)
+                if (player != Owner.identity?.gameObject)
                 {
                     //DirectDMG
                     if (dist < directRange)
