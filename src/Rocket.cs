@@ -98,7 +98,7 @@ public class Rocket : NetworkBehaviour
                     }
                     else
                     {
-                        int dmg = (int)((float)rocketDmg * (1f - (dist / explosionRange)));
+                        int dmg = (int)(rocketDmg * (1f - (dist / explosionRange)));
                         player.GetComponent<PlayerHealth>().DAMAGE(dmg);
                         PlayerSoundManager.inst.RPC_Hitsound(Owner, dmg);
                         Debug.Log(dmg);
