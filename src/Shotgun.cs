@@ -46,8 +46,8 @@ public class Shotgun : Weapon
         for(int i = 0; i < 9; i++)
         {
             float ang = i * angle;
-            Vector3 cos = center + Mathf.Sin(ang * Mathf.Deg2Rad) * up + Mathf.Cos(ang * Mathf.Deg2Rad) * right;
-            list.Add(cos);
+            Vector3 point = center + Mathf.Sin(ang * Mathf.Deg2Rad) * up + Mathf.Cos(ang * Mathf.Deg2Rad) * right;
+            list.Add(point);
         }
 
         //List to rays
